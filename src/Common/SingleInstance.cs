@@ -60,6 +60,7 @@ namespace MELDADEX.APP.Common
                         {
                             if (main.WindowState == FormWindowState.Minimized)
                                 main.WindowState = FormWindowState.Normal;
+                            main.BringToFront();
                             main.Activate();
                         }));
                 }

@@ -1,67 +1,55 @@
 // Stands in for the third-party status bar: a StatusStrip with one label per panel.
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 
-namespace Infragistics.Win.UltraWinStatusBar
+namespace Infragistics.Win.UltraWinStatusBar;
+
+public enum PanelStyle { Text, Date }
+public enum PanelSizingMode { Fixed, Spring }
+
+public class UltraStatusPanel
 {
-    public enum PanelStyle { Text, Date }
-    public enum PanelSizingMode { Fixed, Spring }
+    string text;
 
-    public class UltraStatusPanel
+    public string Key { get; set; }
+    public string Text { get => text; set => Changes.Set(ref text, value); }
+    public int Width { get; set; } = 100;
+    public PanelStyle Style { get; set; }
+    public PanelSizingMode SizingMode { get; set; }
+    public Appearance Appearance { get; set; }
+}
+
+public class UltraStatusBar : StatusStrip, ISupportInitialize
+{
+    readonly Views views;
+
+    public UltraStatusBar()
     {
-        string text;
-
-        public string Key { get; set; }
-        public string Text { get => text; set => Changes.Set(ref text, value); }
-        public int Width { get; set; } = 100;
-        public PanelStyle Style { get; set; }
-        public PanelSizingMode SizingMode { get; set; }
-        public Appearance Appearance { get; set; }
+        Font = DefaultFont;
+        views = new(this, () => Panels, Build);
     }
 
-    public class UltraStatusBar : StatusStrip, ISupportInitialize
+    public KeyedList<UltraStatusPanel> Panels { get; } = new(p => p.Key);
+
+    public void BeginInit() { }
+    public void EndInit() => views.Refresh();
+
+    void Build()
     {
-        List<UltraStatusPanel> built = new List<UltraStatusPanel>();
-
-        public UltraStatusBar()
+        Items.Clear();
+        foreach (UltraStatusPanel panel in Panels)
         {
-            Changes.Any += OnModelChanged;
-        }
-
-        public KeyedList<UltraStatusPanel> Panels { get; } = new KeyedList<UltraStatusPanel>(p => p.Key);
-
-        public void BeginInit()
-        {
-        }
-
-        public void EndInit() => OnModelChanged();
-
-        protected override void Dispose(bool disposing)
-        {
-            Changes.Any -= OnModelChanged;
-            base.Dispose(disposing);
-        }
-
-        void OnModelChanged()
-        {
-            if (!Panels.SequenceEqual(built))
+            ToolStripStatusLabel label = new() { Name = panel.Key, AutoSize = false, Spring = panel.SizingMode == PanelSizingMode.Spring, TextAlign = ContentAlignment.MiddleLeft };
+            Items.Add(label);
+            views.Add(() =>
             {
-                built = Panels.ToList();
-                Items.Clear();
-                foreach (UltraStatusPanel panel in built)
-                    Items.Add(new ToolStripStatusLabel { Name = panel.Key, Tag = panel, AutoSize = false, Spring = panel.SizingMode == PanelSizingMode.Spring, TextAlign = ContentAlignment.MiddleLeft, BorderSides = ToolStripStatusLabelBorderSides.Right });
-            }
-            foreach (ToolStripItem label in Items)
-            {
-                UltraStatusPanel panel = (UltraStatusPanel)label.Tag;
                 label.Text = panel.Style == PanelStyle.Date ? DateTime.Today.ToShortDateString() : panel.Text;
                 label.Image = panel.Appearance?.Image as Image;
-                label.Width = panel.Width;
-            }
+                if (!label.Spring)
+                    label.Width = panel.Width;
+            });
         }
     }
 }
