@@ -1,0 +1,16 @@
+#!/usr/bin/env bash
+# Starts the SQL Server stand-in, then the program; the stand-in stops when the program ends.
+# The stand-in's settings: connect to server "localhost" with this login and password.
+PORT=1433
+DATA="$HOME/.store-admin/data"
+LOGIN=sa
+PASSWORD=Store.Admin1
+
+set -e
+cd "$(dirname "$0")"
+dotnet build src -nologo -v q
+dotnet build stubs/SqlServer -nologo -v q
+dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll --port $PORT --data "$DATA" --login $LOGIN --password $PASSWORD &
+trap "kill $!" EXIT
+until (exec 3<>/dev/tcp/127.0.0.1/$PORT) 2>/dev/null; do sleep 0.2; done
+mono src/bin/Debug/net48/MELDADEX.APP.Admin.exe "$@"
