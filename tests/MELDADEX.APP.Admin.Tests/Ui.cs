@@ -93,13 +93,20 @@ namespace MELDADEX.APP.Admin.Tests
         {
             List<string> texts = new List<string>();
             Queue<Action<Form>> queue = new Queue<Action<Form>>(steps);
-            HashSet<Form> seen = new HashSet<Form>();
+            Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
             Timer timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
                 {
-                    if (!f.Modal || !f.Visible || !seen.Add(f)) continue;
+                    if (!f.Modal || !f.Visible) continue;
+                    if (seen.ContainsKey(f))
+                    {
+                        // A dialog that outlives its answer by far is cancelled, so a test fails instead of hanging.
+                        if (DateTime.Now - seen[f] > TimeSpan.FromSeconds(20)) f.DialogResult = DialogResult.Cancel;
+                        continue;
+                    }
+                    seen[f] = DateTime.Now;
                     FieldInfo message = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                     texts.Add(message != null ? (string)message.GetValue(f) : f.Text);
                     Action<Form> step = queue.Count > 0 ? queue.Dequeue() : Press(DialogResult.Cancel);
