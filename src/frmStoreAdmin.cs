@@ -1070,6 +1070,7 @@ namespace MELDADEX.APP.Admin
             this.Name = "frmStoreAdmin";
             this.Text = "Retail Management Hero Store Administrator";
             this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
+            this.MdiChildActivate += new System.EventHandler(this.frmStoreAdmin_MdiChildActivate);
             this.Controls.SetChildIndex(this._frmBase_Toolbars_Dock_Area_Top, 0);
             this.Controls.SetChildIndex(this.ultraSB, 0);
             this.Controls.SetChildIndex(this._frmBase_Toolbars_Dock_Area_Bottom, 0);

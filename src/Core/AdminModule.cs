@@ -45,12 +45,13 @@ namespace MELDADEX.APP.Admin.Core
                     CreateDatabase(connectionString);
                     break;
                 case "F_DB_BACKUP":
-                    SaveFileDialog dialog = new SaveFileDialog();
-                    dialog.FileName = builder.InitialCatalog + ".bak";
-                    if (dialog.ShowDialog() != DialogResult.OK)
+                    // The file is written by the server, so its path is asked as text.
+                    TextBox file = new TextBox();
+                    file.Text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), builder.InitialCatalog + ".bak");
+                    if (!Ask(AppResource.LBL_BACKUP, file))
                         return;
-                    Run(connectionString, "BACKUP DATABASE [" + builder.InitialCatalog.Replace("]", "]]") + "] TO DISK = @path", "@path", dialog.FileName);
-                    Message(AppResource.MSG_BACKUP_DONE, builder.InitialCatalog, dialog.FileName);
+                    Run(connectionString, "BACKUP DATABASE [" + builder.InitialCatalog.Replace("]", "]]") + "] TO DISK = @path", "@path", file.Text);
+                    Message(AppResource.MSG_BACKUP_DONE, builder.InitialCatalog, file.Text);
                     break;
                 case "F_REIDX":
                     List<string> tables = new List<string>();
@@ -68,6 +69,11 @@ namespace MELDADEX.APP.Admin.Core
                     number.Value = Convert.ToInt32(Run(connectionString, "SELECT [NextTransactionNumber] FROM [Configuration]"));
                     if (Ask(AppResource.LBL_NEXT_TRANS_NO, number))
                         Run(connectionString, "UPDATE [Configuration] SET [NextTransactionNumber] = @next", "@next", (int)number.Value);
+                    break;
+                case "F_DB_NEW_QUERY":
+                    frmQuery query = new frmQuery(this.Manager.Controller, connectionString);
+                    query.MdiParent = this.Manager.Controller as Form;
+                    query.Show();
                     break;
                 case "F_DEL_TRANLOGS":
                     DeleteUpTo(connectionString, "DELETE FROM [Transactions] WHERE [TransactionDate] < @date");

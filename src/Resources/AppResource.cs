@@ -51,7 +51,9 @@ namespace MELDADEX.APP.Resources
         public static string MSG_OPRT_CANCELLED { get { return ResourceManager.GetString("MSG_OPRT_CANCELLED", Culture); } }
         public static string MSG_REINDEX_DONE { get { return ResourceManager.GetString("MSG_REINDEX_DONE", Culture); } }
         public static string MSG_REQUEST_CHECK_LOG { get { return ResourceManager.GetString("MSG_REQUEST_CHECK_LOG", Culture); } }
+        public static string MSG_ROWS_AFFECTED { get { return ResourceManager.GetString("MSG_ROWS_AFFECTED", Culture); } }
         public static string MSG_ROWS_DELETED { get { return ResourceManager.GetString("MSG_ROWS_DELETED", Culture); } }
+        public static string MSG_ROWS_RETURNED { get { return ResourceManager.GetString("MSG_ROWS_RETURNED", Culture); } }
         public static string MSG_TABLES_UPDATED_FAILED { get { return ResourceManager.GetString("MSG_TABLES_UPDATED_FAILED", Culture); } }
         public static string MSG_TABLES_UPDATED_SUCCESSFULLY { get { return ResourceManager.GetString("MSG_TABLES_UPDATED_SUCCESSFULLY", Culture); } }
         public static string MSG_TITLE_STORE_ADMIN { get { return ResourceManager.GetString("MSG_TITLE_STORE_ADMIN", Culture); } }

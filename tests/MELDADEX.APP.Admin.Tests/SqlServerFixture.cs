@@ -33,7 +33,14 @@ namespace MELDADEX.APP.Admin.Tests
                 RedirectStandardOutput = true
             });
             _process.StandardOutput.ReadLine();
-            Run("master", "CREATE DATABASE [shopconn]; CREATE DATABASE [shopother]");
+            Run("master", "CREATE DATABASE [shopconn]; CREATE DATABASE [shopother]; CREATE DATABASE [shopstore]");
+            using (SqlConnection connection = new SqlConnection(ConnectionString("shopstore")))
+            {
+                connection.Open();
+                SqlCommand command = new SqlCommand(File.ReadAllText(Path.Combine(Ui.Bin, "StoreSchema.sql")), connection);
+                command.Parameters.AddWithValue("@next", 1);
+                command.ExecuteNonQuery();
+            }
         }
 
         public string ConnectionString(string database)
