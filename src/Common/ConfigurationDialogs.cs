@@ -46,32 +46,63 @@ namespace MELDADEX.APP.Common
         /// </summary>
         public static void SelectDB(ref rrConfigDatabase database, rrConfigDatabase current)
         {
-            using (Form frm = new Form())
             using (SqlConnection connection = new SqlConnection(current.ConnectionString))
             {
-                ListBox list = new ListBox();
-                list.Name = "lstDatabases";
-                list.Dock = DockStyle.Fill;
                 connection.Open();
-                using (SqlDataReader reader = new SqlCommand("SELECT name FROM sys.databases ORDER BY name", connection).ExecuteReader())
-                    while (reader.Read())
-                        list.Items.Add(reader.GetString(0));
-                list.SelectedItem = current.Name;
-                frm.Text = AppResource.MNU_SELECT;
-                frm.StartPosition = FormStartPosition.CenterParent;
-                frm.Controls.Add(list);
-                frm.Controls.Add(Dialog.Buttons(frm));
-                if (frm.ShowDialog() != DialogResult.OK || list.SelectedItem == null)
+                string name = Choose(AppResource.MNU_SELECT, connection, "SELECT name FROM sys.databases ORDER BY name", current.Name, "lstDatabases");
+                if (name == null)
                     return;
                 SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(current.ConnectionString);
-                builder.InitialCatalog = (string)list.SelectedItem;
-                database = new rrConfigDatabase { Server = current.Server, Name = builder.InitialCatalog, ConnectionString = builder.ConnectionString };
+                builder.InitialCatalog = name;
+                database = new rrConfigDatabase { Server = current.Server, Name = name, ConnectionString = builder.ConnectionString };
             }
         }
 
+        /// <summary>
+        /// Shows the collation of the connection's database and the server's collations; the chosen
+        /// one is applied to the database.
+        /// </summary>
         public static void CollationCall(string connectionString, rrappConfigurationType type, rrappConfigurationParam param)
         {
-            throw new NotImplementedException();
+            using (SqlConnection connection = new SqlConnection(connectionString))
+            {
+                connection.Open();
+                string database = connection.Database;
+                SqlCommand command = new SqlCommand("SELECT DATABASEPROPERTYEX(@db, 'Collation')", connection);
+                command.Parameters.AddWithValue("@db", database);
+                string collation = Choose(AppResource.MNU_CHANGE_COLL, connection, "SELECT name FROM sys.fn_helpcollations()", Convert.ToString(command.ExecuteScalar()), "lstCollations");
+                if (collation == null)
+                    return;
+                connection.ChangeDatabase("master");
+                // A collation cannot be a parameter; the name comes from the server's own list.
+                new SqlCommand("ALTER DATABASE [" + database.Replace("]", "]]") + "] COLLATE " + collation, connection).ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>
+        /// A dialog that shows the current value and lists the first column of a query; returns the
+        /// chosen value, or null on cancel.
+        /// </summary>
+        private static string Choose(string caption, SqlConnection connection, string sql, string current, string name)
+        {
+            using (Form frm = new Form())
+            {
+                ListBox list = new ListBox();
+                list.Name = name;
+                list.Dock = DockStyle.Fill;
+                using (SqlDataReader reader = new SqlCommand(sql, connection).ExecuteReader())
+                    while (reader.Read())
+                        list.Items.Add(reader.GetString(0));
+                list.SelectedItem = current;
+                Label label = new Label();
+                label.Name = "lblCurrent";
+                label.Text = current;
+                label.Dock = DockStyle.Top;
+                frm.Text = caption;
+                frm.StartPosition = FormStartPosition.CenterParent;
+                frm.Controls.AddRange(new Control[] { list, label, Dialog.Buttons(frm) });
+                return frm.ShowDialog() == DialogResult.OK ? (string)list.SelectedItem : null;
+            }
         }
     }
 

@@ -64,6 +64,7 @@ namespace MELDADEX.APP.Resources
         public static string TOOL_CONNECT { get { return ResourceManager.GetString("TOOL_CONNECT", Culture); } }
         public static string TOOL_DISCONNECT { get { return ResourceManager.GetString("TOOL_DISCONNECT", Culture); } }
         public static string TOOL_EXIT { get { return ResourceManager.GetString("TOOL_EXIT", Culture); } }
+        public static string TOOL_LICENSE { get { return ResourceManager.GetString("TOOL_LICENSE", Culture); } }
         public static string VAL_APP_NOT_INITIALISED { get { return ResourceManager.GetString("VAL_APP_NOT_INITIALISED", Culture); } }
         public static string VAL_INVALID_DB1 { get { return ResourceManager.GetString("VAL_INVALID_DB1", Culture); } }
         public static string VAL_INVALID_DB2 { get { return ResourceManager.GetString("VAL_INVALID_DB2", Culture); } }

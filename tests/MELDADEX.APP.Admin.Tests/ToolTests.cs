@@ -1,0 +1,66 @@
+using System.Linq;
+using System.Windows.Forms;
+using MELDADEX.APP.Common;
+using Xunit;
+
+namespace MELDADEX.APP.Admin.Tests
+{
+    [Collection("server")]
+    public class ToolTests
+    {
+        private readonly SqlServerFixture _server;
+
+        public ToolTests(SqlServerFixture server)
+        {
+            _server = server;
+        }
+
+        [Fact]
+        public void ChangeCollationShowsTheCurrentOneAndAppliesTheChosen()
+        {
+            Ui.RunMain(new string[0], form =>
+            {
+                _server.Connect(form, "shopother");
+                string shown = null;
+                Ui.Answer(() => Ui.Click(form, "CHANGE_COLL"), f =>
+                {
+                    shown = f.Controls.Find("lblCurrent", true)[0].Text;
+                    ListBox list = (ListBox)f.Controls.Find("lstCollations", true)[0];
+                    list.SelectedItem = list.Items.Cast<string>().First(c => c != shown);
+                    ((Button)f.Controls.Find("btnOK", true)[0]).PerformClick();
+                });
+                string changed = (string)_server.Run("master", "SELECT DATABASEPROPERTYEX('shopother', 'Collation')");
+                Assert.NotEqual(shown, changed);
+                Assert.Equal(changed, _server.Run("master", "SELECT collation_name FROM sys.databases WHERE name = 'shopother'"));
+            });
+        }
+
+        [Fact]
+        public void ForceInstallReportsTheToolsSuccessAndFailure()
+        {
+            Ui.RunMain(new string[0], form =>
+            {
+                _server.Connect(form, "shopstore");
+                var texts = Ui.Answer(() => Ui.Click(form, "FORCEINSTALL"), Ui.Press(DialogResult.Yes), Ui.Press(DialogResult.OK));
+                Assert.Equal("The tables were updated successfully.", texts[1]);
+                Ui.Field<rrConfigDatabase>(form, "_dbConnected").ConnectionString = "Data Source=127.0.0.1,1;User ID=sa;Password=x";
+                texts = Ui.Answer(() => Ui.Click(form, "FORCEINSTALL"), Ui.Press(DialogResult.Yes), Ui.Press(DialogResult.OK));
+                Assert.Equal("The tables could not be updated. Please check the log.", texts[1]);
+            });
+        }
+
+        [Fact]
+        public void LicenseListsTheLicenceRowsOrAsksForADatabase()
+        {
+            _server.Run("shopstore", "DELETE FROM [ModuleLicense]; INSERT INTO [ModuleLicense] ([ModuleNumber], [ModuleName]) VALUES (100, 'Administration')");
+            Ui.WithConfig(c => c.Database.ConnectionString = _server.ConnectionString("shopstore"), () => Ui.RunMain(new string[0], form =>
+            {
+                object name = null;
+                Ui.Answer(() => Ui.Click(form, "License"), f => { name = ((DataGridView)f.Controls.Find("grdModules", true)[0]).Rows[0].Cells[1].Value; f.Close(); });
+                Assert.Equal("Administration", name);
+            }));
+            Ui.RunMain(new string[0], form =>
+                Assert.Equal("No store database is configured.", Ui.Answer(() => Ui.Click(form, "License"), Ui.Press(DialogResult.OK)).Single()));
+        }
+    }
+}
