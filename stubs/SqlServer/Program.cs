@@ -85,8 +85,12 @@ static class Server
             file = Path.Combine(DataDir, file + ".db");
         var c = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = file, Pooling = false }.ToString());
         c.Open();
+        // Dates are kept as text; one written without its time compares as midnight of that day.
+        c.CreateCollation("SQLDATE", (a, b) => string.CompareOrdinal(FullDate(a), FullDate(b)));
         return c;
     }
+
+    static string FullDate(string s) => s.Length < 23 ? s + "0000-00-00 00:00:00.000".Substring(s.Length) : s;
 
     public static void Exec(SqliteConnection c, string sql, params object[] args)
     {

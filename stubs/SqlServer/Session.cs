@@ -1,6 +1,7 @@
 // Stand-in for Microsoft SQL Server: one client connection, reading TDS requests and
 // answering them from the session's SQLite database.
 using System.Globalization;
+using System.Net;
 using System.Net.Sockets;
 using System.Numerics;
 using System.Text;
@@ -121,7 +122,7 @@ class Session
         if (d == null || type != 0x10)
             return false;
         string S(int o) => Encoding.Unicode.GetString(d, U(d, o), U(d, o + 2) * 2);
-        ClientPid = BitConverter.ToInt32(d, 16);
+        ClientPid = HostPid() ?? BitConverter.ToInt32(d, 16);
         Host = S(36);
         User = S(40);
         App = S(48);
@@ -168,6 +169,31 @@ class Session
         Done(0, 0, 0);
         Send();
         return true;
+    }
+
+    // The client's real process id: the owner of its end of this loopback connection.
+    int? HostPid()
+    {
+        try
+        {
+            string me = $":{((IPEndPoint)client.Client.LocalEndPoint).Port:X4}", it = $":{((IPEndPoint)client.Client.RemoteEndPoint).Port:X4}";
+            string sock = "socket:[" + File.ReadLines("/proc/net/tcp").Concat(File.ReadLines("/proc/net/tcp6"))
+                .Select(l => l.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                .First(f => f[1].EndsWith(it) && f[2].EndsWith(me))[9] + "]";
+            foreach (string p in Directory.GetDirectories("/proc"))
+                try
+                {
+                    if (Directory.GetFiles(p + "/fd").Any(f => new FileInfo(f).LinkTarget == sock))
+                        return int.Parse(Path.GetFileName(p));
+                }
+                catch (Exception)
+                {
+                }
+        }
+        catch (Exception)
+        {
+        }
+        return null;
     }
 
     byte[] Read(out int type, out int status)
@@ -538,6 +564,8 @@ class Session
         s = Regex.Replace(s, @"\bSCOPE_IDENTITY\s*\(\s*\)", "last_insert_rowid()", I);
         s = Regex.Replace(s, @"\bISNULL\s*\(", "IFNULL(", I);
         s = Regex.Replace(s, @"\bCOLLATE\s+(\w+)", x => x.Groups[1].Value.ToUpperInvariant().Contains("_CI") ? "COLLATE NOCASE" : "", I);
+        if (Regex.IsMatch(s, @"^\s*CREATE\s+TABLE", I))
+            s = Regex.Replace(s, @"\bDATETIME\b", "DATETIME COLLATE SQLDATE", I);
         s = Regex.Replace(s, @"@@VERSION\b", "'" + Version + "'", I);
         s = Regex.Replace(s, @"@@SPID\b", Spid.ToString(), I);
         s = Regex.Replace(s, @"(?<![\w'])N'", "'");

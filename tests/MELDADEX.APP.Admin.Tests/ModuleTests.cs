@@ -97,7 +97,7 @@ namespace MELDADEX.APP.Admin.Tests
         {
             rrappApplication application = ApplicationBuilder.Build(Path.Combine(Ui.Bin, "MELDADEX.APP.Admin.exe"));
             IModuleBuilderCore core = (IModuleBuilderCore)ObjectFactory.GetObject(application.Type);
-            Assert.Null(core.GetContext(new[] { "Data Source=127.0.0.1,1;User ID=sa;Password=x", "1" }));
+            Assert.Null(core.GetContext(new[] { "Data Source=127.0.0.1,1;User ID=sa;Password=x;Connect Timeout=1", "1" }));
             string cs = _server.ConnectionString("shopstore");
             ApplicationManager manager = new ApplicationManager(core.GetContext(new[] { cs, "1" }), null);
             manager.AddCore(core);

@@ -43,7 +43,7 @@ namespace MELDADEX.APP.Admin.Tests
                 _server.Connect(form, "shopstore");
                 var texts = Ui.Answer(() => Ui.Click(form, "FORCEINSTALL"), Ui.Press(DialogResult.Yes), Ui.Press(DialogResult.OK));
                 Assert.Equal("The tables were updated successfully.", texts[1]);
-                Ui.Field<rrConfigDatabase>(form, "_dbConnected").ConnectionString = "Data Source=127.0.0.1,1;User ID=sa;Password=x";
+                Ui.Field<rrConfigDatabase>(form, "_dbConnected").ConnectionString = "Data Source=127.0.0.1,1;User ID=sa;Password=x;Connect Timeout=1";
                 texts = Ui.Answer(() => Ui.Click(form, "FORCEINSTALL"), Ui.Press(DialogResult.Yes), Ui.Press(DialogResult.OK));
                 Assert.Equal("The tables could not be updated. Please check the log.", texts[1]);
             });
