@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Starts the SQL Server stand-in, then the program; the stand-in stops when the program ends.
+# Starts the Kerberos and SQL Server stand-ins, then the program; they stop when the program ends.
 # The stand-in's settings: connect to server "localhost" with this login and password.
 PORT=1433
 DATA="$HOME/.store-admin/data"
@@ -10,7 +10,8 @@ set -e
 cd "$(dirname "$0")"
 dotnet build src -nologo -v q
 dotnet build stubs/SqlServer -nologo -v q
+eval "$(stubs/Kerberos/realm.sh "$DATA/krb" $PORT)"
 dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll --port $PORT --data "$DATA" --login $LOGIN --password $PASSWORD &
-trap "kill $!" EXIT
+trap "kill $! \$(cat '$DATA/krb/kdc.pid')" EXIT
 until (exec 3<>/dev/tcp/127.0.0.1/$PORT) 2>/dev/null; do sleep 0.2; done
 mono src/bin/Debug/net48/MELDADEX.APP.Admin.exe "$@"

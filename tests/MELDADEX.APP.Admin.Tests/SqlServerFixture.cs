@@ -17,6 +17,7 @@ namespace MELDADEX.APP.Admin.Tests
         public const string Login = "sa", Password = "Test.Pass1";
         public readonly string Server;
         private readonly Process _process;
+        private readonly string _realm;
 
         public SqlServerFixture()
         {
@@ -24,8 +25,17 @@ namespace MELDADEX.APP.Admin.Tests
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            Server = "127.0.0.1," + port;
+            Server = "localhost," + port;
             string data = Path.Combine(Path.GetTempPath(), "store-admin-tests", Guid.NewGuid().ToString("N"));
+            // The Kerberos realm that stands in for Windows sign-in, for the integrated logins.
+            _realm = Path.Combine(data, "krb");
+            Process realm = Process.Start(new ProcessStartInfo("bash", string.Format("\"{0}\" \"{1}\" {2}", Path.GetFullPath(Path.Combine(Ui.Bin, "../../../../../stubs/Kerberos/realm.sh")), _realm, port))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            });
+            foreach (string pair in realm.StandardOutput.ReadToEnd().Trim().Substring("export ".Length).Split(' '))
+                Environment.SetEnvironmentVariable(pair.Split('=')[0], pair.Substring(pair.IndexOf('=') + 1));
             string dll = Path.GetFullPath(Path.Combine(Ui.Bin, "../../../../../stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll"));
             _process = Process.Start(new ProcessStartInfo("dotnet", string.Format("\"{0}\" --port {1} --data \"{2}\" --login {3} --password {4}", dll, port, data, Login, Password))
             {
@@ -69,6 +79,7 @@ namespace MELDADEX.APP.Admin.Tests
         {
             SqlConnection.ClearAllPools();
             _process.Kill();
+            Process.Start("kill", File.ReadAllText(Path.Combine(_realm, "kdc.pid")).Trim()).WaitForExit();
         }
     }
 

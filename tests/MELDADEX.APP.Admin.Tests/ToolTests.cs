@@ -1,5 +1,8 @@
+using System;
+using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
+using Infragistics.Win.UltraWinStatusBar;
 using MELDADEX.APP.Common;
 using Xunit;
 
@@ -61,6 +64,32 @@ namespace MELDADEX.APP.Admin.Tests
             }));
             Ui.RunMain(new string[0], form =>
                 Assert.Equal("No store database is configured.", Ui.Answer(() => Ui.Click(form, "License"), Ui.Press(DialogResult.OK)).Single()));
+        }
+
+        [Fact]
+        public void DeleteRefusesADatabaseInUseAndDropsAFreeOne()
+        {
+            _server.Run("master", "CREATE DATABASE [shopdrop]");
+            Ui.RunMain(new string[0], form =>
+            {
+                _server.Connect(form, "shopdrop");
+                Process holder = Process.Start(new ProcessStartInfo("csharp", "-r:System.Data -e 'new System.Data.SqlClient.SqlConnection(\"" + _server.ConnectionString("shopdrop") + "\").Open(); System.Console.WriteLine(); System.Console.ReadLine();'")
+                {
+                    UseShellExecute = false,
+                    RedirectStandardInput = true,
+                    RedirectStandardOutput = true
+                });
+                holder.StandardOutput.ReadLine();
+                var texts = Ui.Answer(() => Ui.Click(form, "DELETE"), Ui.Press(DialogResult.Yes), Ui.Press(DialogResult.Yes), Ui.Press(DialogResult.OK));
+                Assert.Equal("Database 'shopdrop' is in use by other connections and cannot be deleted.", texts[2]);
+                holder.StandardInput.Close();
+                holder.WaitForExit();
+
+                texts = Ui.Answer(() => Ui.Click(form, "DELETE"), Ui.Press(DialogResult.Yes), Ui.Press(DialogResult.Yes), Ui.Press(DialogResult.OK));
+                Assert.Equal("Database 'shopdrop' was deleted from server '" + _server.Server + "'.", texts[2]);
+                Assert.Equal("Database:master", Ui.Field<UltraStatusBar>(form, "ultraSB").Panels["DATABASE"].Text);
+                Assert.Equal(DBNull.Value, _server.Run("master", "SELECT db_id('shopdrop')"));
+            });
         }
     }
 }
