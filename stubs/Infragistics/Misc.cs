@@ -1,15 +1,16 @@
 // Stands in for the third-party panel with a client area.
 using System.Windows.Forms;
 
-namespace Infragistics.Win.Misc;
-
-public class UltraPanel : Panel
+namespace Infragistics.Win.Misc
 {
-    public UltraPanel()
+    public class UltraPanel : Panel
     {
-        ClientArea = new() { Dock = DockStyle.Fill };
-        Controls.Add(ClientArea);
-    }
+        public UltraPanel()
+        {
+            ClientArea = new() { Dock = DockStyle.Fill };
+            Controls.Add(ClientArea);
+        }
 
-    public Panel ClientArea { get; }
+        public Panel ClientArea { get; }
+    }
 }
