@@ -41,6 +41,7 @@ namespace MELDADEX.APP.Admin.Core
             grdResult = new DataGridView();
             grdResult.Name = "grdResult";
             grdResult.ReadOnly = true;
+            grdResult.AllowUserToAddRows = false;
             grdResult.Dock = DockStyle.Fill;
             lblStatus = new Label();
             lblStatus.Name = "lblStatus";

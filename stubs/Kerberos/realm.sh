@@ -45,6 +45,7 @@ kdb5_util create -s -r $realm -P "throwaway-$RANDOM$RANDOM" > /dev/null
 kadmin.local > /dev/null 2>&1 <<END
 addprinc -randkey $user
 addprinc -randkey MSSQLSvc/localhost:$port
+addprinc -randkey MSSQLSvc/localhost
 ktadd -k $dir/user.keytab $user
 END
 krb5kdc -n > /dev/null 2>&1 &
