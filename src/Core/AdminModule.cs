@@ -42,7 +42,7 @@ namespace MELDADEX.APP.Admin.Core
             switch (command)
             {
                 case "F_DB_CREATE":
-                    CreateDatabase(connectionString);
+                    CreateDatabase(builder);
                     break;
                 case "F_DB_BACKUP":
                     // The file is written by the server, so its path is asked as text.
@@ -56,11 +56,13 @@ namespace MELDADEX.APP.Admin.Core
                 case "F_REIDX":
                     List<string> tables = new List<string>();
                     using (SqlConnection connection = Open(connectionString))
-                    using (SqlDataReader reader = new SqlCommand("SELECT name FROM sys.tables", connection).ExecuteReader())
-                        while (reader.Read())
-                            tables.Add(reader.GetString(0));
-                    foreach (string table in tables)
-                        Run(connectionString, "ALTER INDEX ALL ON [" + table.Replace("]", "]]") + "] REBUILD");
+                    {
+                        using (SqlDataReader reader = new SqlCommand("SELECT name FROM sys.tables", connection).ExecuteReader())
+                            while (reader.Read())
+                                tables.Add(reader.GetString(0));
+                        foreach (string table in tables)
+                            new SqlCommand("ALTER INDEX ALL ON [" + table.Replace("]", "]]") + "] REBUILD", connection).ExecuteNonQuery();
+                    }
                     Message(AppResource.MSG_REINDEX_DONE, tables.Count);
                     break;
                 case "F_DB_SETNTN":
@@ -87,7 +89,7 @@ namespace MELDADEX.APP.Admin.Core
         /// <summary>
         /// Asks a name, creates the database on the server and the store schema in it.
         /// </summary>
-        private void CreateDatabase(string connectionString)
+        private void CreateDatabase(SqlConnectionStringBuilder builder)
         {
             TextBox name = new TextBox();
             if (!Ask(AppResource.LBL_DB_NAME, name))
@@ -97,8 +99,7 @@ namespace MELDADEX.APP.Admin.Core
                 MessageBox.Show(AppResource.MSG_NAME_REQUIRED, AppResource.STORE_OPR_ADMIN, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
-            Run(connectionString, "CREATE DATABASE [" + name.Text.Trim().Replace("]", "]]") + "]");
-            SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(connectionString);
+            Run(builder.ConnectionString, "CREATE DATABASE [" + name.Text.Trim().Replace("]", "]]") + "]");
             builder.InitialCatalog = name.Text.Trim();
             Run(builder.ConnectionString, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StoreSchema.sql")), "@next", 1);
             Message(AppResource.MSG_DB_CREATED, builder.InitialCatalog);
