@@ -41,11 +41,14 @@ namespace MELDADEX.APP.Admin.Tests
         [Fact]
         public void ForceInstallReportsTheToolsSuccessAndFailure()
         {
+            _server.Run("shopstore", "DROP TABLE [AuditLog]; DELETE FROM [Transactions]; INSERT INTO [Transactions] ([TransactionDate]) VALUES ('2021-03-04')");
             Ui.RunMain(new string[0], form =>
             {
                 _server.Connect(form, "shopstore");
                 var texts = Ui.Answer(() => Ui.Click(form, "FORCEINSTALL"), Ui.Press(DialogResult.Yes), Ui.Press(DialogResult.OK));
                 Assert.Equal("The tables were updated successfully.", texts[1]);
+                Assert.Equal(0, _server.Run("shopstore", "SELECT COUNT(*) FROM [AuditLog]"));
+                Assert.Equal(1, _server.Run("shopstore", "SELECT COUNT(*) FROM [Transactions]"));
                 Ui.Field<rrConfigDatabase>(form, "_dbConnected").ConnectionString = "Data Source=127.0.0.1,1;User ID=sa;Password=x;Connect Timeout=1";
                 texts = Ui.Answer(() => Ui.Click(form, "FORCEINSTALL"), Ui.Press(DialogResult.Yes), Ui.Press(DialogResult.OK));
                 Assert.Equal("The tables could not be updated. Please check the log.", texts[1]);
