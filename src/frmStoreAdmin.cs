@@ -260,12 +260,13 @@ namespace MELDADEX.APP.Admin
                         if (updated)
                         {
                             // The configuration is reread only when the dialog reports a change. A
-                            // non-empty connection string becomes the current database and the
-                            // module manager is rebuilt.
+                            // non-empty connection string becomes the current database, the tools
+                            // and the status bar follow it, and the module manager is rebuilt.
                             config = ConfigurationManagement.Read(null, rrappConfigurationType.StoreInfo);
                             if (!string.IsNullOrEmpty(config.Database.ConnectionString))
                             {
                                 _dbConnected = config.Database;
+                                EnableDisableTools();
                                 LoadAppManager();
                             }
                         }
@@ -326,6 +327,8 @@ namespace MELDADEX.APP.Admin
                     if (File.Exists(config.Register.StorePicture))
                     {
                         System.Drawing.Image image = new Bitmap(config.Register.StorePicture);
+                        if (this.BackgroundImage != null)
+                            this.BackgroundImage.Dispose();
                         this.BackgroundImage = image;
                     }
                 }
@@ -632,8 +635,8 @@ namespace MELDADEX.APP.Admin
                 switch (e.Reason)
                 {
                     case StatusChangeReason.Ready:
-                        // Panels are addressed by index here, and the Print case writes into the
-                        // first three.
+                        // Panels are addressed by index here: the first three, ahead of the keyed
+                        // ones, hold the child's status, and the Print case writes into all three.
                         ultraSB.Panels[0].Text = e.Text;
                         break;
                     case StatusChangeReason.Print:
@@ -737,6 +740,9 @@ namespace MELDADEX.APP.Admin
             Infragistics.Win.UltraWinStatusBar.UltraStatusPanel ultraStatusPanel3 = new Infragistics.Win.UltraWinStatusBar.UltraStatusPanel();
             Infragistics.Win.UltraWinStatusBar.UltraStatusPanel ultraStatusPanel4 = new Infragistics.Win.UltraWinStatusBar.UltraStatusPanel();
             Infragistics.Win.UltraWinStatusBar.UltraStatusPanel ultraStatusPanel5 = new Infragistics.Win.UltraWinStatusBar.UltraStatusPanel();
+            Infragistics.Win.UltraWinStatusBar.UltraStatusPanel ultraStatusPanel6 = new Infragistics.Win.UltraWinStatusBar.UltraStatusPanel();
+            Infragistics.Win.UltraWinStatusBar.UltraStatusPanel ultraStatusPanel7 = new Infragistics.Win.UltraWinStatusBar.UltraStatusPanel();
+            Infragistics.Win.UltraWinStatusBar.UltraStatusPanel ultraStatusPanel8 = new Infragistics.Win.UltraWinStatusBar.UltraStatusPanel();
             Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool1 = new Infragistics.Win.UltraWinToolbars.ButtonTool("HelpAbout");
             Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool2 = new Infragistics.Win.UltraWinToolbars.ButtonTool("License");
             Infragistics.Win.UltraWinToolbars.ButtonTool buttonTool3 = new Infragistics.Win.UltraWinToolbars.ButtonTool("EXIT");
@@ -903,6 +909,7 @@ namespace MELDADEX.APP.Admin
             // 
             this.ultraSB.Location = new System.Drawing.Point(0, 553);
             this.ultraSB.Name = "ultraSB";
+            ultraStatusPanel6.SizingMode = Infragistics.Win.UltraWinStatusBar.PanelSizingMode.Spring;
             ultraStatusPanel1.Key = "SERVER";
             ultraStatusPanel1.Width = 150;
             ultraStatusPanel2.Key = "DATABASE";
@@ -916,6 +923,9 @@ namespace MELDADEX.APP.Admin
             ultraStatusPanel5.Key = "CURRENTCONFIG";
             ultraStatusPanel5.Width = 200;
             this.ultraSB.Panels.AddRange(new Infragistics.Win.UltraWinStatusBar.UltraStatusPanel[] {
+            ultraStatusPanel6,
+            ultraStatusPanel7,
+            ultraStatusPanel8,
             ultraStatusPanel1,
             ultraStatusPanel2,
             ultraStatusPanel3,
