@@ -150,8 +150,7 @@ namespace MELDADEX.APP.Admin
                 // unchanged, because the catch discards the error.
                 if (!string.IsNullOrEmpty(config.Register.StorePicture))
                 {
-                    System.Drawing.Image image = new Bitmap(config.Register.StorePicture);
-                    this.BackgroundImage = image;
+                    this.BackgroundImage = new Bitmap(config.Register.StorePicture);
                 }
             }
             catch { }
@@ -340,8 +339,7 @@ namespace MELDADEX.APP.Admin
         {
             ultraSB.Panels["SERVER"].Text = AppResource.TAB_SERVER + ":";
             ultraSB.Panels["DATABASE"].Text = AppResource.TAB_DATABASE + ":";
-            UltraToolbarsManager toolbarsManager = this.ultraTBAdmin;
-            toolbarsManager.Tools["DB_DIS_CONN"].SharedProps.Enabled = (this._dbConnected != null);
+            this.ultraTBAdmin.Tools["DB_DIS_CONN"].SharedProps.Enabled = (this._dbConnected != null);
             // Child forms are told the new connection string; an empty string signals that the
             // connection was dropped.
             SendFormMessage(this, new FormMessageEventArgs(_dbConnected == null ? string.Empty : _dbConnected.ConnectionString));
@@ -414,8 +412,7 @@ namespace MELDADEX.APP.Admin
                     case "DB_CREATE":
                         // The method key is built as "100:F_" plus the item key, for example
                         // "100:F_DB_CREATE". The same number 100 is used for every item below.
-                        string method100 = string.Format("{0}:{1}_{2}", 100, "F", e.Item.Key);
-                        this.APP.Execute(method100, entity);
+                        this.APP.Execute(string.Format("{0}:{1}_{2}", 100, "F", e.Item.Key), entity);
                         break;
                     case "DB_Select":
                         rrConfigDatabase database = null;
@@ -426,28 +423,22 @@ namespace MELDADEX.APP.Admin
                         EnableDisableTools();
                         break;
                     case "DB_BACKUP":
-                        string method200 = string.Format("{0}:{1}_{2}", 100, "F", e.Item.Key);
-                        this.APP.Execute(method200, entity);
+                        this.APP.Execute(string.Format("{0}:{1}_{2}", 100, "F", e.Item.Key), entity);
                         break;
                     case "REIDX":
-                        string method300 = string.Format("{0}:{1}_{2}", 100, "F", e.Item.Key);
-                        this.APP.Execute(method300, entity);
+                        this.APP.Execute(string.Format("{0}:{1}_{2}", 100, "F", e.Item.Key), entity);
                         break;
                     case "DB_SETNTN":
-                        string method400 = string.Format("{0}:{1}_{2}", 100, "F", e.Item.Key);
-                        this.APP.Execute(method400, entity);
+                        this.APP.Execute(string.Format("{0}:{1}_{2}", 100, "F", e.Item.Key), entity);
                         break;
                     case "DEL_TRANLOGS":
-                        string method500 = string.Format("{0}:{1}_{2}", 100, "F", e.Item.Key);
-                        this.APP.Execute(method500, entity);
+                        this.APP.Execute(string.Format("{0}:{1}_{2}", 100, "F", e.Item.Key), entity);
                         break;
                     case "DEL_AUDITLOGS":
-                        string method600 = string.Format("{0}:{1}_{2}", 100, "F", e.Item.Key);
-                        this.APP.Execute(method600, entity);
+                        this.APP.Execute(string.Format("{0}:{1}_{2}", 100, "F", e.Item.Key), entity);
                         break;
                     case "DB_NEW_QUERY":
-                        string method700 = string.Format("{0}:{1}_{2}", 100, "F", e.Item.Key);
-                        this.APP.Execute(method700, entity);
+                        this.APP.Execute(string.Format("{0}:{1}_{2}", 100, "F", e.Item.Key), entity);
                         break;
                     case "Resource":
                         ShowResourceEditor();
@@ -471,7 +462,7 @@ namespace MELDADEX.APP.Admin
                                 // client's session on the database stops the delete here.
                                 if (IsDatabaseInUse(_dbConnected.Name))
                                 {
-                                    MessageBox.Show(string.Format(string.Format(AppResource.MSG_CANNOT_DROPDB, _dbConnected.Name)), AppResource.STORE_OPR_ADMIN, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                    MessageBox.Show(string.Format(AppResource.MSG_CANNOT_DROPDB, _dbConnected.Name), AppResource.STORE_OPR_ADMIN, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                     return;
                                 }
                                 // The drop runs on a new connection to master built from the
