@@ -118,7 +118,7 @@ namespace MELDADEX.APP.Admin
             this.ultraTBAdmin.Tools["DB_DIS_CONN"].SharedProps.Enabled = false;
             this.ultraSB.Panels["VER"].Text = string.Format("V: {0}", ApplicationData.Version);
 
-            this.ultraTBAdmin.ToolClick += new Infragistics.Win.UltraWinToolbars.ToolClickEventHandler(this.ultraToolbarsManager1_ToolClick);
+            this.ultraTBAdmin.ToolClick += new Infragistics.Win.UltraWinToolbars.ToolClickEventHandler(this.ultraTBAdmin_ToolClick);
 
             this.ultrEBAdmin.Groups["Tools"].Visible = true;
 
@@ -218,7 +218,7 @@ namespace MELDADEX.APP.Admin
                 AppSettings settings = new AppSettings(_dbConnected.ConnectionString);
             }
         }
-        private void ultraToolbarsManager1_ToolClick(object sender, Infragistics.Win.UltraWinToolbars.ToolClickEventArgs e)
+        private void ultraTBAdmin_ToolClick(object sender, Infragistics.Win.UltraWinToolbars.ToolClickEventArgs e)
         {
             try
             {
@@ -382,7 +382,7 @@ namespace MELDADEX.APP.Admin
             }
         }
 
-        private void ultrEB_ItemClick(object sender, ItemEventArgs e)
+        private void ultrEBAdmin_ItemClick(object sender, ItemEventArgs e)
         {
             try
             {
@@ -585,10 +585,10 @@ namespace MELDADEX.APP.Admin
         /// The builder sets both values just before the emptiness check, so the result is null only
         /// when the server name is empty.
         /// </summary>
-        private string GetMasterConnectionString(rrConfigDatabase _dbDetails)
+        private string GetMasterConnectionString(rrConfigDatabase dbDetails)
         {
             SqlConnectionStringBuilder connBuilder = new SqlConnectionStringBuilder();
-            connBuilder.DataSource = _dbDetails.Server;
+            connBuilder.DataSource = dbDetails.Server;
             connBuilder.InitialCatalog = "master";
             var emptyParams = string.IsNullOrEmpty(connBuilder.DataSource) ||
                                             string.IsNullOrEmpty(connBuilder.InitialCatalog);
@@ -894,7 +894,7 @@ namespace MELDADEX.APP.Admin
             this.ultrEBAdmin.Style = Infragistics.Win.UltraWinExplorerBar.UltraExplorerBarStyle.OutlookNavigationPane;
             this.ultrEBAdmin.TabIndex = 0;
             this.ultrEBAdmin.ViewStyle = Infragistics.Win.UltraWinExplorerBar.UltraExplorerBarViewStyle.Office2007;
-            this.ultrEBAdmin.ItemClick += new Infragistics.Win.UltraWinExplorerBar.ItemClickEventHandler(this.ultrEB_ItemClick);
+            this.ultrEBAdmin.ItemClick += new Infragistics.Win.UltraWinExplorerBar.ItemClickEventHandler(this.ultrEBAdmin_ItemClick);
             // 
             // ultraSB
             // 
